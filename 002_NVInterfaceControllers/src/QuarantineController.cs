@@ -34,9 +34,9 @@ namespace NVInterface.Controllers
             // If the file is missing, the port stays at 5000. If the file exists but is not valid
             // JSON, Parse throws. If EnginePort is not an integer, GetInt32 throws rather than
             // falling back.
-            if (File.Exists(configPath))
+            if (System.IO.File.Exists(configPath))
             {
-                string json = File.ReadAllText(configPath);
+                string json = System.IO.File.ReadAllText(configPath);
                 var doc = JsonDocument.Parse(json);
                 if (doc.RootElement.TryGetProperty("EnginePort", out var portElement))
                 {

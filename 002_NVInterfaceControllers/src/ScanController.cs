@@ -24,9 +24,9 @@ namespace NVInterface.Controllers
 
             // If the file is missing, the port stays at 5000. Unparsable JSON or a non-integer
             // EnginePort throws instead of falling back.
-            if (File.Exists(configPath))
+            if (System.IO.File.Exists(configPath))
             {
-                string json = File.ReadAllText(configPath);
+                string json = System.IO.File.ReadAllText(configPath);
                 var doc = JsonDocument.Parse(json);
                 if (doc.RootElement.TryGetProperty("EnginePort", out var portElement))
                 {
