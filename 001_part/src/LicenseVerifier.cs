@@ -31,8 +31,10 @@ class LicenseVerifier
 
             string publicKeyXml = File.ReadAllText(publicKeyPath);
 
+            // LICENSE_SERVER_URL, when set, replaces the licence server's base address.
             string url =
-                "https://license-server.example/api/License/getLicense?email=" +
+                (Environment.GetEnvironmentVariable("LICENSE_SERVER_URL") ?? "https://license-server.example") +
+                "/api/License/getLicense?email=" +
                 Uri.EscapeDataString(email);
 
             HttpClient httpClient = new HttpClient();
