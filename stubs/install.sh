@@ -7,7 +7,7 @@ stubs=$(cd "$(dirname "$0")" && pwd)
 mkdir -p "$1/C:\Program Files\NextDefender"
 cd "$1/C:\Program Files\NextDefender"
 printf '#!/bin/sh\nexec "%s"\n' "$stubs/NVEngine" > 'NVEngine\NVEngine.exe'
-printf '#!/bin/sh\nexec "%s"\n' "$stubs/../002_NVInterfaceControllers/bin/Debug/net10.0/NVInterface" > 'NVInterface\NVInterface.exe'
+printf '#!/bin/sh\nexec "%s"\n' "$stubs/../NVInterface/bin/Debug/net10.0/NVInterface" > 'NVInterface\NVInterface.exe'
 printf '#!/bin/sh\nexec "%s"\n' "$stubs/NextDefender" > 'NVControl\NextDefender.exe'
 cp "$stubs/NVConfig" '../C:\Program Files\NextDefender\NVConfig\NVConfig.exe'
 chmod +x *.exe '../C:\Program Files\NextDefender\NVConfig\NVConfig.exe'

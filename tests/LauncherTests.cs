@@ -9,7 +9,7 @@ using Xunit;
 
 public class LauncherTests
 {
-    static readonly string Launcher = Programs.Built("003_part", "Launcher");
+    static readonly string Launcher = Programs.Built("Launcher");
 
     static string Install()
     {

@@ -12,7 +12,7 @@ using Xunit;
 
 public class LicenseTests
 {
-    static readonly string Verifier = Programs.Built("001_part", "LicenseVerifier");
+    static readonly string Verifier = Programs.Built("LicenseVerifier");
 
     static (JsonElement, int) Verify(string verifier, int status, string body)
     {

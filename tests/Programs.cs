@@ -17,7 +17,7 @@ static class Programs
     // Every project builds into the same bin/<configuration>/<framework> folder as the tests.
     static readonly string Bin = Path.GetRelativePath(Path.Combine(Root, "tests"), AppContext.BaseDirectory);
 
-    public static string Built(string part, string name) => Path.Combine(Root, part, Bin, name);
+    public static string Built(string name) => Path.Combine(Root, name, Bin, name);
 
     public static string NewFolder() => Directory.CreateTempSubdirectory().FullName;
 
@@ -46,7 +46,7 @@ static class Programs
     // returns its address.
     public static (Process, string) StartInterface(string folder)
     {
-        var (process, output) = Run(Built("002_NVInterfaceControllers", "NVInterface"), "", folder, "Now listening on:",
+        var (process, output) = Run(Built("NVInterface"), "", folder, "Now listening on:",
             "ASPNETCORE_URLS", "http://127.0.0.1:0", "XDG_CONFIG_HOME", folder);
         return (process, output.Substring(output.IndexOf("http://")).Trim());
     }
