@@ -14,28 +14,28 @@ class Launcher
 {
     static void Main(string[] args)
     {
-        string NETDIR = @"C:\Program Files\NextDefender";
-        string configJson = @"C:\Program Files\NextDefender\Local\config.json";
+        string installDir = @"C:\Program Files\NextDefender";
+        string configPath = @"C:\Program Files\NextDefender\Local\config.json";
         // If config.json doesn't exist, run NVConfig.exe and wait for it to exit
-        if (!File.Exists(configJson))
+        if (!File.Exists(configPath))
         {
             // The "runas" verb needs shell execution and asks Windows for elevation.
-            var configProc = new ProcessStartInfo
+            var configStartInfo = new ProcessStartInfo
             {
                 FileName = @"C:\Program Files\NextDefender\NVConfig\NVConfig.exe",
                 UseShellExecute = true,
                 Verb = "runas"
             };
             // Process.Start may return null, so the wait is skipped rather than throwing.
-            Process.Start(configProc)?.WaitForExit();
+            Process.Start(configStartInfo)?.WaitForExit();
         }
 
         // Now proceed with normal launcher logic
-        var processes = new[]
+        var processes = new (string Name, string Path)[]
         {
-            ("NVEngine", Path.Combine(NETDIR, @"NVEngine\NVEngine.exe")),
-            ("NVInterface", Path.Combine(NETDIR, @"NVInterface\NVInterface.exe")),
-            ("NextDefender", Path.Combine(NETDIR, @"NVControl\NextDefender.exe"))
+            ("NVEngine", Path.Combine(installDir, @"NVEngine\NVEngine.exe")),
+            ("NVInterface", Path.Combine(installDir, @"NVInterface\NVInterface.exe")),
+            ("NextDefender", Path.Combine(installDir, @"NVControl\NextDefender.exe"))
         };
 
         try
@@ -44,7 +44,7 @@ class Launcher
             {
                 foreach (var proc in processes)
                 {
-                    StartProcess(proc.Item1, processes);
+                    StartProcess(proc.Name, processes);
                 }
             }
             else
@@ -54,9 +54,9 @@ class Launcher
                 {
                     case "start":
                         // Leaves out the control-panel program, which "startui" starts on its own.
-                        foreach (var proc in processes.Where(p => p.Item1 != "NextDefender"))
+                        foreach (var proc in processes.Where(p => p.Name != "NextDefender"))
                         {
-                            StartProcess(proc.Item1, processes);
+                            StartProcess(proc.Name, processes);
                         }
                         Console.WriteLine("Started all apps except NVControl.exe.");
                         break;
@@ -66,7 +66,7 @@ class Launcher
                     case "stop":
                         foreach (var proc in processes)
                         {
-                            KillProcess(proc.Item1);
+                            KillProcess(proc.Name);
                         }
                         Console.WriteLine("All processes killed.");
                         break;
@@ -79,19 +79,19 @@ class Launcher
         }
     }
 
-    private static void StartProcess(string name, (string, string)[] processes)
+    private static void StartProcess(string name, (string Name, string Path)[] processes)
     {
         // An unknown name yields the default tuple, whose null path fails File.Exists and is
         // reported as not found.
-        var proc = processes.FirstOrDefault(p => p.Item1 == name);
-        if (!File.Exists(proc.Item2))
+        var proc = processes.FirstOrDefault(p => p.Name == name);
+        if (!File.Exists(proc.Path))
         {
-            Console.WriteLine(proc.Item2 + " not found!");
+            Console.WriteLine(proc.Path + " not found!");
             return;
         }
         var process = new Process();
-        process.StartInfo.FileName = proc.Item2;
-        process.StartInfo.WorkingDirectory = Path.GetDirectoryName(proc.Item2);
+        process.StartInfo.FileName = proc.Path;
+        process.StartInfo.WorkingDirectory = Path.GetDirectoryName(proc.Path);
         if (name == "NVConfig")
         {
             process.Start();
