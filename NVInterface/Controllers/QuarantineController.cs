@@ -49,8 +49,8 @@ namespace NVInterface.Controllers
             ViewBag.Name = userEmail;
             ViewBag.LicenseType = licenseType;
 
-            string localAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            string dbPath = Path.Combine(localAppDataPath, "NextDefender", "Local", "LocalDB.db");
+            string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            string dbPath = Path.Combine(appDataPath, "NextDefender", "Local", "LocalDB.db");
             string connectionString = $"Data Source={dbPath}";
 
             using var connection = new SqliteConnection(connectionString);

@@ -31,8 +31,8 @@ namespace NVInterface.Controllers
             // SpecialFolder.ApplicationData resolves to the user's roaming application data
             // folder. The quarantine page builds the same path, so both pages read the same
             // database file.
-            string localAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            string dbPath = Path.Combine(localAppDataPath, "NextDefender", "Local", "LocalDB.db");
+            string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            string dbPath = Path.Combine(appDataPath, "NextDefender", "Local", "LocalDB.db");
             string connectionString = $"Data Source={dbPath}";
 
             using (var connection = new SqliteConnection(connectionString))
